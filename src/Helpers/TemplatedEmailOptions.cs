@@ -1,0 +1,55 @@
+#region MineTypes
+using System.Collections.Generic;
+using Talrenia.Common.Models;
+using Talrenia.Attachments.Common.Helpers;
+#endregion// using
+
+namespace Talrenia.EmailNote.Helpers
+{
+    public class TemplatedEmailOptions<TKey>
+    where TKey : struct, System.IEquatable<TKey>
+    {
+        public IConfigurationSettings<TKey> ConfigurationSettings { get; set; }
+        public string EmailTemplateTitle { get; set; }
+        public List<string> EmailAddress { get; set; } = new List<string>();
+        public Dictionary<string, object> ViewBag { get; set; } = new Dictionary<string, object>();
+        public List<EmailAttachment> Attachments { get; set; } = new List<EmailAttachment>();
+        public List<string> CCAddress { get; set; } = new List<string>();
+        public List<string> BCCAddress { get; set; } = new List<string>();
+        public List<TableLink<TKey>> TableLinks { get; set; } = new List<TableLink<TKey>>();
+        public TemplatedEmailOptions(IConfigurationSettings<TKey> configurationSettings, string EmailTemplateTitle)
+        {
+            ConfigurationSettings = configurationSettings;
+            this.EmailTemplateTitle = EmailTemplateTitle;
+        }
+
+        public TemplatedEmailOptions(List<string> emailAddress, IConfigurationSettings<TKey> configurationSettings, string EmailTemplateTitle, IAttachments<TKey> attachmentsHelper, Dictionary<string, object> ViewBag, List<EmailAttachment> attachments, List<string> CCAddress, List<string> BCCAddress, List<TableLink<TKey>> tableLinks)
+        {
+            EmailAddress = emailAddress;
+            ConfigurationSettings = configurationSettings;
+            this.EmailTemplateTitle = EmailTemplateTitle;
+            this.ViewBag = ViewBag;
+            this.Attachments = attachments;
+            this.CCAddress = CCAddress;
+            this.BCCAddress = BCCAddress;
+            TableLinks = tableLinks;
+        }
+
+        public TemplatedEmailOptions(string emailAddress, IConfigurationSettings<TKey> configurationSettings, string EmailTemplateTitle, IAttachments<TKey> attachmentsHelper, Dictionary<string, object> ViewBag, List<EmailAttachment> attachments, string CCAddress = null, string BCCAddress = null)
+        {
+            EmailAddress = new List<string> { emailAddress };
+            ConfigurationSettings = configurationSettings;
+            this.EmailTemplateTitle = EmailTemplateTitle;
+            this.ViewBag = ViewBag;
+            this.Attachments = attachments;
+            if (CCAddress != null)
+            {
+                this.CCAddress = new List<string> { CCAddress };
+            }
+            if (BCCAddress != null)
+            {
+                this.BCCAddress = new List<string> { BCCAddress };
+            }
+        }
+    }
+}
