@@ -1,4 +1,5 @@
 using Microsoft.Extensions.DependencyInjection;
+using RazorLight.Caching;
 using Talrenia.Common.Email;
 using Talrenia.Common.Email.Rendering;
 using Talrenia.EmailNote.Helpers;
@@ -11,6 +12,9 @@ namespace Talrenia.EmailNote.DependencyInjection
             where TEmailClient : class, IEmailClient<TKey>
         {
             services.AddScoped<IEmailClient<TKey>, TEmailClient>();
+            services.AddScoped<IEmailCommon<TKey>, EmailCommon<TKey>>();
+            // One cache for the whole application, so compiled templates are reused across calls.
+            services.AddSingleton<ICachingProvider, MemoryCachingProvider>();
 
             services.Configure<EmaiClientOptions>(options =>
             {

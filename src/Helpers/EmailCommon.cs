@@ -23,7 +23,6 @@ using System.Net.Mail;
 using System.Security.Cryptography;
 using System.Text;
 using Talrenia.Common.Email;
-using Talrenia.EmailNote.Common;
 using Talrenia.EmailNote.Data;
 using Talrenia.EmailNote.Models;
 using Microsoft.EntityFrameworkCore;

@@ -2,7 +2,6 @@
  * Marks a class, at most once and inherited by subclasses, with a template name and a Testable
  * flag. The attribute only holds these two values and has no behavior of its own.
  */
-using Talrenia.EmailNote.Common;
 using Talrenia.EmailNote.Data;
 
 namespace Talrenia.EmailNote.Helpers

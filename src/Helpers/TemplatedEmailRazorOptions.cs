@@ -4,7 +4,6 @@
  * empty. The list-based constructor assigns each argument as given. The single-address constructor
  * wraps strings in one-item lists.
  */
-using Talrenia.EmailNote.Common;
 using Talrenia.Attachments.Common.Helpers;
 
 namespace Talrenia.EmailNote.Helpers

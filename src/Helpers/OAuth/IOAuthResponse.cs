@@ -1,0 +1,8 @@
+namespace Talrenia.EmailNote.Helpers.OAuth;
+
+/// <summary>
+/// What a token request returns: an OAuthTokenResponse on success, an OAuthErrorResponse otherwise.
+/// </summary>
+public interface IOAuthResponse
+{
+}
