@@ -107,13 +107,17 @@ namespace Talrenia.EmailNote.Tests
         [Fact]
         public async Task SendEmail_FailedTryIsCountedAndMarkedError()
         {
-            var queued = await Client.ConstructEmail("ann@example.com", AddSettings("bob", false, ClosedPort()), "b", "s");
+            var settings = AddSettings("bob", false, ClosedPort());
+            var unreachable = await Client.ConstructEmail("ann@example.com", settings, "b", "s");
+            var malformedCC = await Client.ConstructEmail("ann@example.com", settings, "b", "s", null, "not an email");
 
-            await Assert.ThrowsAnyAsync<Exception>(() => Client.SendEmail(queued.IDEmailQueue));
-
-            var queue = await Db.EmailQueues.AsNoTracking().SingleAsync();
-            Assert.Equal(("Error", 1), (queue.Status, queue.Attempts));
-            Assert.Null((await Db.EmailNotes.SingleAsync()).SentDate);
+            foreach (var queued in new[] { unreachable, malformedCC })
+            {
+                await Assert.ThrowsAnyAsync<Exception>(() => Client.SendEmail(queued.IDEmailQueue));
+                var queue = await Db.EmailQueues.AsNoTracking().SingleAsync(a => a.IDEmailQueue == queued.IDEmailQueue);
+                Assert.Equal(("Error", 1), (queue.Status, queue.Attempts));
+            }
+            Assert.All(Db.EmailNotes, a => Assert.Null(a.SentDate));
         }
 
         [Fact]

@@ -112,36 +112,36 @@ namespace Talrenia.EmailNote.Helpers
                 .Where(a => a.TableName == AttachmentTableName && a.RecordID.Equals(note.IDEmailNote))
                 .ToListAsync();
 
-            var message = new MimeMessage();
-            message.From.Add(new MailboxAddress(settings.DisplayName, settings.EmailAddress));
-            SplitEmailAddresses(note.ToAddress, message.To);
-            SplitEmailAddresses(note.CCAddress, message.Cc);
-            SplitEmailAddresses(note.BCCAddress, message.Bcc);
-            SplitEmailAddresses(queue.ReplyTo, message.ReplyTo);
-            message.InReplyTo = note.InReplyTo;
-            message.Subject = note.Subject;
-
-            var builder = new BodyBuilder();
-            if (note.IsBodyHtml)
-            {
-                builder.HtmlBody = note.HtmlBody;
-            }
-            else
-            {
-                builder.TextBody = note.Body;
-            }
-
-            foreach (var attachment in attachments)
-            {
-                var part = builder.Attachments.Add(attachment.FileName, attachment.Data);
-                part.ContentId = attachment.ContentID;
-            }
-            message.Body = builder.ToMessageBody();
-
             // Every try is counted, so entries that keep failing can be recognised.
             queue.Attempts++;
+            var message = new MimeMessage();
             try
             {
+                message.From.Add(new MailboxAddress(settings.DisplayName, settings.EmailAddress));
+                SplitEmailAddresses(note.ToAddress, message.To);
+                SplitEmailAddresses(note.CCAddress, message.Cc);
+                SplitEmailAddresses(note.BCCAddress, message.Bcc);
+                SplitEmailAddresses(queue.ReplyTo, message.ReplyTo);
+                message.InReplyTo = note.InReplyTo;
+                message.Subject = note.Subject;
+
+                var builder = new BodyBuilder();
+                if (note.IsBodyHtml)
+                {
+                    builder.HtmlBody = note.HtmlBody;
+                }
+                else
+                {
+                    builder.TextBody = note.Body;
+                }
+
+                foreach (var attachment in attachments)
+                {
+                    var part = builder.Attachments.Add(attachment.FileName, attachment.Data);
+                    part.ContentId = attachment.ContentID;
+                }
+                message.Body = builder.ToMessageBody();
+
                 using var client = new SmtpClient();
                 await client.ConnectAsync(settings.EmailSmtpHostname, settings.EmailSmtpPort ?? 25, settings.EmailSmtpSsl);
                 if (!string.IsNullOrEmpty(settings.EmailSmtpUsername))
