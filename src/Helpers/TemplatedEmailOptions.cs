@@ -1,8 +1,6 @@
-#region MineTypes
 using System.Collections.Generic;
 using Talrenia.Common.Models;
 using Talrenia.Attachments.Common.Helpers;
-#endregion// using
 
 namespace Talrenia.EmailNote.Helpers
 {
