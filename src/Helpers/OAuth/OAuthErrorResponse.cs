@@ -10,8 +10,4 @@ public class OAuthErrorResponse : IOAuthResponse
     public string error_description { get; set; }
 
     public string error_uri { get; set; }
-    
-    public OAuthErrorResponse()
-    {
-    }
 }

@@ -20,8 +20,4 @@ public class OAuthTokenResponse : IOAuthResponse
     public string access_token { get; set; }
 
     public string refresh_token { get; set; }
-    
-    public OAuthTokenResponse()
-    {
-    }
 }

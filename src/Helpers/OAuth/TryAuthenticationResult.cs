@@ -6,7 +6,7 @@ namespace Talrenia.EmailNote.Helpers.OAuth;
 /// </summary>
 public class TryAuthenticationResult
 {
-    public virtual TryAuthenticationResult.AuthenticationResult Result { get; set; }
+    public virtual AuthenticationResult Result { get; set; }
 
     public virtual string ErrorMessage { get; set; }
 
