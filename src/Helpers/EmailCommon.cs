@@ -88,13 +88,13 @@ namespace Talrenia.EmailNote.Helpers
             var hash = sha1.ComputeHash(Encoding.UTF8.GetBytes(s));
             // Each byte becomes two lowercase hex digits, so SHA-1's 20 bytes give a 40-character
             // string used in template cache keys.
-            var bodyHashStr = new StringBuilder(hash.Length * 2);
+            var hashStr = new StringBuilder(hash.Length * 2);
             foreach (byte b in hash)
             {
-                bodyHashStr.Append(b.ToString("x2"));
+                hashStr.Append(b.ToString("x2"));
             }
 
-            return bodyHashStr.ToString();
+            return hashStr.ToString();
         }
 
         public virtual void SplitEmailAddresses(string addresses, InternetAddressList collection)
@@ -144,8 +144,7 @@ namespace Talrenia.EmailNote.Helpers
                         {
                             if (element is IDictionary<string, object> elementDict)
                             {
-                                var elementExpando = DictionaryToViewBag(elementDict);
-                                converted.Add(elementExpando);
+                                converted.Add(DictionaryToViewBag(elementDict));
                             }
                             else
                             {
