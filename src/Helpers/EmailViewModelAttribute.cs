@@ -2,8 +2,6 @@
  * Marks a class, at most once and inherited by subclasses, with a template name and a Testable
  * flag. The attribute only holds these two values and has no behavior of its own.
  */
-using Talrenia.EmailNote.Data;
-
 namespace Talrenia.EmailNote.Helpers
 {
     [AttributeUsage(AttributeTargets.Class,
@@ -13,7 +11,7 @@ namespace Talrenia.EmailNote.Helpers
         /// <summary>
         /// The name of the tempalte that controls the client dashboard, which HTML templates this object will see.
         /// </summary>
-        public string? Name { get; set; }
+        public string Name { get; set; }
         /// <summary>
         /// If this template can be tested, required because some templates can not be tested for various reasons
         /// such as not enough script argumnets.
